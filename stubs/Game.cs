@@ -146,7 +146,7 @@ namespace YARG.Menu.DifficultySelect
 
         private ModifierItem _modifierItemPrefab = new GameObject().AddComponent<ModifierItem>();
 
-        private int _playerIndex;
+        private int _playerIndex = 0;
 
         private static IEnumerable<Modifier> GameModifiers => Enum.GetValues(typeof(Modifier)).Cast<Modifier>().Where(modifier => modifier != Modifier.None);
 
